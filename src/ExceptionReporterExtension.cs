@@ -1,11 +1,12 @@
 /*
- * Registers the reporter service for dependency injection and installs middleware that redirects
- * the browser to a given URL when an unhandled error occurs. An exception extension formats up to
- * two levels of inner exceptions as indented text.
+ * Registers the reporter and mail services for dependency injection and installs middleware that,
+ * when an unhandled error occurs, mails an HTML report of it and redirects the browser to a given
+ * URL. An exception extension formats up to two levels of inner exceptions as indented text.
  */
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using System;
+using System.Reflection;
 using System.Text;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Diagnostics;
@@ -39,6 +40,7 @@ namespace RaldeZo
         {
             // As a singleton, one reporter instance serves every request.
             service.AddSingleton<PRINOVIOExceptionReporter>();
+            service.AddSingleton<PRINOVIOEmailService>();
             return service;
         }
 
@@ -54,6 +56,8 @@ namespace RaldeZo
                     PRINOVIOEmailService emailService = context.RequestServices.GetService<PRINOVIOEmailService>();
 
                     Exception exception = error.Error.GetBaseException();
+                    string body = await exceptionReporter.CreateExceptionMessage(appName, version, exception, context.Request, Assembly.GetEntryAssembly(), context.User?.Identity?.Name);
+                    await emailService.SendMailAsync(reportToEmail, reportToEmail, null, null, string.Format("{0} {1}: {2}", appName, version, exception.Message), body);
                     // Responds with a redirect to redirectToUrl instead of an error body.
                     context.Response.Redirect(redirectToUrl);
                 })

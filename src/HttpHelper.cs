@@ -27,7 +27,7 @@ namespace RaldeZo
 
         public static string GetClientIpAddress(this HttpRequest request)
         {
-            string ipAddress = request.Headers["HTTP_X_FORWARDED_FOR"].ToString();
+            string ipAddress = request.Headers["X-Forwarded-For"].ToString();
             if (string.IsNullOrEmpty(ipAddress))
                 ipAddress = request.Headers["X-Real-IP"].ToString();
             return string.IsNullOrEmpty(ipAddress) ? "Unknown" : ipAddress;

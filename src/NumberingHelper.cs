@@ -371,4 +371,12 @@ namespace RaldeZo
             return string.Format("{0} {1}", Math.Round((length / Math.Pow(unit, i)), precision), suffix[i]);
         }
     }
+
+    /// <summary>
+    /// Unit of ToFileSizeText: the value is the number of bytes in one step.
+    /// </summary>
+    public enum SizePrefix
+    {
+        Binary_Prefix = 1024
+    }
 }

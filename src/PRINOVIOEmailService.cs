@@ -1,9 +1,9 @@
 /*
- * Sends mail by turning the fields of a message into a SOAP envelope and posting it to one fixed
- * web service endpoint. Both MailMessage overloads flatten the message and pass it to the matching
- * string-based overload. That overload fills a SendMailRequestModel, renders it with ToSoapXml and
- * posts it through HttpHelper. The sync and async paths build identical requests, so a change to
- * the endpoint, header or model must be made in both.
+ * Sends mail by turning the fields of a message into a SOAP envelope and posting it to the web
+ * service endpoint in ServiceUrl. Both MailMessage overloads flatten the message and pass it to the
+ * matching string-based overload. That overload fills a SendMailRequestModel, renders it with
+ * ToSoapXml and posts it through HttpHelper. The sync and async paths build identical requests, so
+ * a change to the header or model must be made in both.
  */
 using System;
 using System.Collections.Generic;
@@ -17,6 +17,11 @@ namespace RaldeZo
 {
     public class PRINOVIOEmailService
     {
+        /// <summary>
+        /// Address of the mail web service that both SendMail and SendMailAsync post to.
+        /// </summary>
+        public string ServiceUrl { get; set; } = "https://mail.services.example/PRINOVIOWebServices/PRINOVIOWebService.svc";
+
         /// <summary>
         /// Recipient collections are joined with commas, so two To addresses become one string and
         /// an empty CC becomes an empty string. Each attachment stream is read fully into bytes,
@@ -54,7 +59,7 @@ namespace RaldeZo
             // the operation, so the header must change along with the operation element in the
             // envelope.
             StringContent content = new StringContent(model.ToSoapXml(), Encoding.UTF8, "text/xml");
-            HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, "https://mail.services.example/PRINOVIOWebServices/PRINOVIOWebService.svc");
+            HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, ServiceUrl);
             req.Headers.Add("SoapAction", "http://tempuri.org/ITKSWebService/SendMail");
             req.Content = content;
 
@@ -84,7 +89,7 @@ namespace RaldeZo
             };
 
             StringContent content = new StringContent(model.ToSoapXml(), Encoding.UTF8, "text/xml");
-            HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, "https://mail.services.example/PRINOVIOWebServices/PRINOVIOWebService.svc");
+            HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, ServiceUrl);
             req.Headers.Add("SoapAction", "http://tempuri.org/ITKSWebService/SendMail");
             req.Content = content;
 

@@ -136,6 +136,19 @@ namespace RaldeZo
         }
     }
     /// <summary>
+    /// รูปแบบของรายงานที่ร้องขอ
+    /// </summary>
+    public enum ReportFormat
+    {
+        Excel2003,
+        Excel2007,
+        PDF,
+        CSV,
+        WORD,
+        HTML
+    }
+
+    /// <summary>
     /// ตัวแปรที่ใช้ในการดาวน์โหลดรายงาน
     /// </summary>
     public class ReportParameter
