@@ -58,9 +58,10 @@ namespace RaldeZo.Stubs
             AddAddresses(message.CC, Field("cc"));
             AddAddresses(message.Bcc, Field("bcc"));
             AddAddresses(message.ReplyToList, Field("replyTo"));
-            if (Field("mailServer").Length > 0)
+            string mailServer = Field("mailServer");
+            if (mailServer.Length > 0)
             {
-                message.Headers.Add("X-Mail-Server", Field("mailServer"));
+                message.Headers.Add("X-Mail-Server", mailServer);
             }
 
             var contents = sendMail.Element(Service + "attachments")?.Elements(Arrays + "base64Binary").Select(e => Convert.FromBase64String(e.Value)).ToList();
