@@ -1,10 +1,10 @@
 /*
  * Encrypts and decrypts files through external command-line tools and turns gpg's error-stream
  * text into tagged log entries. The gpg methods start gpg.exe with redirected streams, write the
- * passphrase to its standard input, wait for it to exit, and pass the whole stderr text to a
- * parser. The parser sorts each line into Information, Warning or Critical and sets IsSuccess. The
- * pgp methods work on a cmd.exe process from pgpInitial: they type commands into its window one
- * character per message through SendMessage, then close it.
+ * passphrase to its standard input, read both output streams while waiting for it to exit, and
+ * pass the whole stderr text to a parser. The parser sorts each line into Information, Warning or
+ * Critical and sets IsSuccess. The pgp methods work on a cmd.exe process from pgpInitial: they
+ * type commands into its window one character per message through SendMessage, then close it.
  */
 using System;
 using System.Collections.Generic;
@@ -15,6 +15,7 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace RaldeZo
 {
@@ -76,10 +77,13 @@ namespace RaldeZo
             // reaches end of input before the wait.
             cmd.StandardInput.Flush();
             cmd.StandardInput.Close();
+            // Both streams are read while gpg runs, so a full pipe cannot block it.
+            Task<string> outputText = cmd.StandardOutput.ReadToEndAsync();
+            Task<string> errorText = cmd.StandardError.ReadToEndAsync();
             cmd.WaitForExit();
             // results
-            output = new StringBuilder(cmd.StandardOutput.ReadToEnd());
-            StringBuilder error = new StringBuilder(cmd.StandardError.ReadToEnd());
+            output = new StringBuilder(outputText.Result);
+            StringBuilder error = new StringBuilder(errorText.Result);
             cmd.Close();
             // get and return results
             return getDecryptResult(error.ToString());
@@ -181,10 +185,12 @@ namespace RaldeZo
             cmd.StandardInput.WriteLine(keyPassPhrase);
             cmd.StandardInput.Flush();
             cmd.StandardInput.Close();
+            Task<string> outputText = cmd.StandardOutput.ReadToEndAsync();
+            Task<string> errorText = cmd.StandardError.ReadToEndAsync();
             cmd.WaitForExit();
             // results
-            output = new StringBuilder(cmd.StandardOutput.ReadToEnd());
-            StringBuilder error = new StringBuilder(cmd.StandardError.ReadToEnd());
+            output = new StringBuilder(outputText.Result);
+            StringBuilder error = new StringBuilder(errorText.Result);
             cmd.Close();
             // get and return results
             return getEncryptResult(error.ToString());
@@ -320,8 +326,7 @@ namespace RaldeZo
 
         /// <summary>
         /// Deletes the decrypted target name if present, then types into runProc's window pgp.exe
-        /// with the quoted input path and, as the next line, passphase. Unlike pgpEncryptFile, no
-        /// exit is typed before Close.
+        /// with the quoted input path, as the next line passphase, and exit before Close.
         /// </summary>
         public void pgpDecryptFile(string inputFilePath, string passphase, Process runProc)
         {
@@ -329,17 +334,18 @@ namespace RaldeZo
             logList.Add(new GPGLog(GPGOutputLogType.Information, "If checkOutput is set to false. This is useless log."));
             if (File.Exists(inputFilePath))
             {
-                // Replace removes every .pgp in the path, so data.pgp becomes data and a.pgp.b.pgp
-                // becomes a.b.
-                if (File.Exists(inputFilePath.Replace(".pgp", "")))
+                // Only a final .pgp is removed, so data.pgp becomes data and a.pgp/b.pgp becomes
+                // a.pgp/b; an input without it has no target to delete.
+                if (inputFilePath.EndsWith(".pgp") && File.Exists(inputFilePath.Remove(inputFilePath.Length - 4)))
                 {
-                    File.Delete(inputFilePath.Replace(".pgp", ""));
+                    File.Delete(inputFilePath.Remove(inputFilePath.Length - 4));
                 }
                 Thread.Sleep(50);
                 transferText("pgp.exe \"" + inputFilePath + "\"", runProc.MainWindowHandle);
                 Thread.Sleep(50);
                 transferText(passphase, runProc.MainWindowHandle);
                 Thread.Sleep(50);
+                transferText("exit", runProc.MainWindowHandle);
                 runProc.Close();
                 Thread.Sleep(50);
             }

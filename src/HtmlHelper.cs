@@ -21,7 +21,7 @@ namespace RaldeZo
         {
             if (!string.IsNullOrEmpty(title))
             {
-                html = TitleRegex.Replace(html, string.Format("<title>{0}</title>", title));
+                html = TitleRegex.Replace(html, string.Format("<title>{0}</title>", title.Replace("$", "$$")));
             }
             return html;
         }

@@ -52,7 +52,7 @@ namespace RaldeZo
 
             // Find the platform the user agent is running on
             string platformString = userAgentString.Substring(userAgentString.IndexOf(" (") + 2);
-            platformString = platformString.Substring(0, platformString.IndexOf(")"));
+            platformString = platformString.Substring(0, Math.Max(0, platformString.IndexOf(")")));
 
             // Split what is after the platform string as this is browser specific
             string postPlatformString = userAgentString.Contains("(KHTML, like Gecko)") ? userAgentString.Substring(userAgentString.IndexOf("(KHTML, like Gecko)") + "(KHTML, like Gecko)".Length + 1) : null;
@@ -71,7 +71,8 @@ namespace RaldeZo
             }
             else if (platformString.StartsWith("Linux"))
             {
-                string[] components = platformString.Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries);
+                // A one-letter security flag (U, I or N) is dropped, so the platform comes second.
+                string[] components = Array.FindAll(platformString.Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries), c => c.Length > 1);
                 var subc = components[1].Split(' ');
                 // Has formats for both Android for tablet and mobile
                 userAgentInfo.PlatformName = subc[0];

@@ -70,7 +70,7 @@ namespace RaldeZo
         {
             if (fs == null)
                 return "0 Byte";
-            if (fs.CanRead == false) return "0 Byte";
+            if (fs.CanSeek == false) return "0 Byte";
             return fs.Length.ToFileSizeText();
         }
     }

@@ -24,7 +24,7 @@ namespace RaldeZo
 
         public static bool IsNumber(this string str, int minimumLength, int maximumLength)
         {
-            var regex = new Regex(@"\d{" + minimumLength.ToString() + "," + maximumLength.ToString() + "}");
+            var regex = new Regex(@"^\d{" + minimumLength.ToString() + "," + maximumLength.ToString() + "}$");
             return regex.IsMatch(str);
         }
 
@@ -55,7 +55,7 @@ namespace RaldeZo
 
         public static int ToInt(this string str)
         {
-            if (!string.IsNullOrEmpty(str) && IsInteger64(str))
+            if (!string.IsNullOrEmpty(str) && IsInteger(str))
             {
                 return Int32.Parse(str, System.Globalization.NumberStyles.Any);
             }
@@ -239,7 +239,7 @@ namespace RaldeZo
                 part1Str = sNum.Substring(0, decPartIndex);
                 part1Num = Convert.ToInt64(part1Str);
                 atText = sNum.Substring(decPartIndex + 1);
-                part2Num = Convert.ToInt32(atText.Substring(0, Math.Min(2, atText.Length)));
+                part2Num = Convert.ToInt32(atText.PadRight(2, '0').Substring(0, 2));
             }
             else
             {
@@ -248,7 +248,7 @@ namespace RaldeZo
             }
 
 
-            if (atText.Length > 0 && Convert.ToInt32(atText) > 0)
+            if (atText.Trim('0').Length > 0)
             {
                 tStr = isOldDecimalStyle ? "And" : "Point";
                 part2Str = isOldDecimalStyle ? ("Cents " + part2Str) : "";
@@ -256,7 +256,7 @@ namespace RaldeZo
 
             part1Num = Math.Abs(part1Num);
 
-            if (part1Num == 0) return numbersToText[0];
+            if (part1Num == 0 && part2Num == 0) return numbersToText[0];
             else
             {
 
@@ -305,6 +305,8 @@ namespace RaldeZo
                         integerS = atemp + integerS;
                     }
                 }
+                if (integerS.Length == 0)
+                    integerS = numbersToText[0];
                 var partialS1 = part2Num / 10;
                 var partialS2 = part2Num % 10;
                 string partialS = "";

@@ -19,8 +19,9 @@ namespace RaldeZo
 
             if (ignore != null)
             {
-                var exclude = (NewExpression)ignore.Body;
-                var members = exclude.Members.Select(s => s.Name).ToArray();
+                // One property may be given alone, boxed by a Convert node when it is a value type.
+                var exclude = ignore.Body as NewExpression;
+                var members = exclude?.Members.Select(s => s.Name).ToArray() ?? new[] { ((MemberExpression)((ignore.Body as UnaryExpression)?.Operand ?? ignore.Body)).Member.Name };
                 var propertyNames = properties.Select(s => s.Name).ToArray();
 
                 var dif = members.Except(propertyNames).ToArray();
@@ -72,9 +73,10 @@ namespace RaldeZo
                     properties = properties.Where(r => members.Contains(r.Name)).ToList();
                 }
 
-                if (interest.Body.NodeType == ExpressionType.MemberAccess)
+                // A value-type property comes boxed in a Convert node.
+                if (interest.Body.NodeType == ExpressionType.MemberAccess || interest.Body.NodeType == ExpressionType.Convert)
                 {
-                    var includes = (MemberExpression)interest.Body;
+                    var includes = (MemberExpression)((interest.Body as UnaryExpression)?.Operand ?? interest.Body);
 
                     // Remove the unidentified properties.
                     properties = properties.Where(r => r.Name == includes.Member.Name).ToList();
@@ -99,7 +101,7 @@ namespace RaldeZo
         {
             if (obj == null) throw new ArgumentNullException(nameof(obj), "Argument cannot be null");
 
-            var properties = typeof(T).GetProperties().Where(w => w.PropertyType == typeof(string)).ToList();
+            var properties = typeof(T).GetProperties().Where(w => w.PropertyType == typeof(string) && w.CanWrite).ToList();
 
             foreach (var p in properties)
             {

@@ -161,9 +161,9 @@ namespace RaldeZo
                         .Select(s => string.Concat("<d4p1:base64Binary>", s, "</d4p1:base64Binary>"))));
 
                     // Names keep the order of the attachments, so the service can pair them by
-                    // position.
+                    // position; without names the list stays empty.
                     result = result.Replace("@[attachmentNames]", string.Join("\n",
-                        AttachmentNames.Select(s => string.Concat("<d4p1:string>", System.Web.HttpUtility.HtmlEncode(s), "</d4p1:string>"))));
+                        (AttachmentNames ?? new List<string>()).Select(s => string.Concat("<d4p1:string>", System.Web.HttpUtility.HtmlEncode(s), "</d4p1:string>"))));
                 }
                 else
                 {

@@ -60,7 +60,12 @@ namespace RaldeZo
                     httpInfo += string.Format("<tr><td>{0}</td><td colspan=\"3\">{1}</td></tr>\n", WebUtility.HtmlEncode(header.Key), WebUtility.HtmlEncode(header.Value.ToString()));
                 }
 
-                using (var reader = new StreamReader(httpRequest.Body))
+                // A buffered body is read from its start; the framework's stream is left open.
+                if (httpRequest.Body.CanSeek)
+                {
+                    httpRequest.Body.Position = 0;
+                }
+                using (var reader = new StreamReader(httpRequest.Body, leaveOpen: true))
                 {
                     string raw = await reader.ReadToEndAsync();
                     bodyHtml = bodyHtml.Replace("{RAW}", WebUtility.HtmlEncode(raw));
@@ -69,7 +74,7 @@ namespace RaldeZo
 
                 bodyHtml = bodyHtml.Replace("{httpInfo}", httpInfo);
                 bodyHtml = bodyHtml.Replace("{REMOTE_USER}", WebUtility.HtmlEncode(username));
-                bodyHtml = bodyHtml.Replace("{REMOTE_ADDR}", ipAddress);
+                bodyHtml = bodyHtml.Replace("{REMOTE_ADDR}", httpRequest.HttpContext.Connection.RemoteIpAddress?.ToString());
                 bodyHtml = bodyHtml.Replace("{HTTP_PATH}", WebUtility.HtmlEncode(httpRequest.Path.Value));
                 bodyHtml = bodyHtml.Replace("{HTTP_REFERER}", WebUtility.HtmlEncode(httpRequest.Headers["referer"].ToString()));
                 bodyHtml = bodyHtml.Replace("{HTTP_USER_AGENT}", WebUtility.HtmlEncode(httpRequest.Headers["User-Agent"].ToString()));

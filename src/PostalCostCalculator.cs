@@ -49,6 +49,8 @@ namespace RaldeZo
         {
             // ถ้าน้ำหนักน้อยกว่า 1 กรัม ให้เรียกผ่าน method นี้เท่านั้น มิงั้นอาจจะ Exception เพราะ ไม่มี if ใน method นี้ คำนวนค่าส่งไม่เจอ
             if (weight < 1) { weight = 1; }
+            // A started gram counts whole, so 20.5 g falls in the band from 21 g.
+            weight = Math.Ceiling(weight);
 
             var cost = GetPostalPrices(shippingType).Single(c => c.StartWeight <= weight && c.EndWeight >= weight).Cost;
 

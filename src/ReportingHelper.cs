@@ -66,9 +66,9 @@ namespace RaldeZo
                     {
                         string message = new System.IO.StreamReader(ex.Response.GetResponseStream()).ReadToEnd().ToString();
 
-                        if (response != null)
+                        if (ex.Response != null)
                         {
-                            response.Close();
+                            ex.Response.Close();
                         }
 
                         message = message.Replace("\r\n", "").Replace("\t", "");
@@ -86,6 +86,10 @@ namespace RaldeZo
                     errorMsg = ex.Message + " :: " + ex1.Message;
                 }
             }
+            finally
+            {
+                response?.Close();
+            }
 
             return data;
         }
@@ -97,7 +101,7 @@ namespace RaldeZo
             sb.AppendFormat("http://{0}/ReportServer?/", reportServer);
 
             //3. reportname &rs:format=pdf,csv,Excel,excel,tiff,png,image/tiff,image/png,XML
-            sb.Append(reportName);
+            sb.Append(Uri.EscapeDataString(reportName));
 
             //4.
             sb.Append("&rs:Command=Render&rc:Toolbar=false");
@@ -105,7 +109,7 @@ namespace RaldeZo
             //5. Parameters
             foreach (ReportParameter p in parameters)
             {
-                sb.AppendFormat("&{0}={1}", p.Key, p.Value);
+                sb.AppendFormat("&{0}={1}", p.Key, Uri.EscapeDataString(Convert.ToString(p.Value)));
             }
 
             //6.
@@ -164,13 +168,13 @@ namespace RaldeZo
         {
             get
             {
-                if (value.GetType() == typeof(DateTime))
+                if (value?.GetType() == typeof(DateTime))
                 {
                     return ((DateTime)value).ToString("M/d/yyyy H:mm:ss", CultureInfoHelper.CultureInfoEN);
                 }
                 else
                 {
-                    return value.ToString();
+                    return value?.ToString();
                 }
             }
             set

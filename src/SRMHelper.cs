@@ -20,7 +20,7 @@ namespace RaldeZo
                 var detail = HttpUtility.UrlEncode(ex.Message);
                 createdBy = string.IsNullOrEmpty(createdBy) ? "srmreporter" : createdBy;
 
-                req += "username=" + createdBy;
+                req += "username=" + HttpUtility.UrlEncode(createdBy);
                 req += "&applicationId=" + applicationId.ToString();
                 req += "&detail=" + detail;
                 req += "&cipherText=" + cryptKey;
@@ -52,7 +52,7 @@ namespace RaldeZo
                 dataStream.Close();
 
                 // Get the response.
-                WebResponse response = httpWebRequest.GetResponse();
+                using WebResponse response = httpWebRequest.GetResponse();
 
                 // Display the status.
                 Console.WriteLine(((HttpWebResponse)response).StatusDescription);

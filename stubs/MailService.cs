@@ -68,7 +68,7 @@ namespace RaldeZo.Stubs
             var names = sendMail.Element(Service + "attachmentNames")?.Elements(Arrays + "string").Select(e => e.Value).ToList();
             for (int i = 0; contents != null && i < contents.Count; i++)
             {
-                message.Attachments.Add(new Attachment(new MemoryStream(contents[i]), names[i]));
+                message.Attachments.Add(new Attachment(new MemoryStream(contents[i]), names?.ElementAtOrDefault(i)));
             }
 
             Directory.CreateDirectory(pickupDirectory);

@@ -55,6 +55,7 @@ namespace RaldeZo.Tests
         [InlineData(0.5, PostalCostCalculator.PostalType.Letter, 3)]
         [InlineData(20, PostalCostCalculator.PostalType.Letter, 3)]
         [InlineData(21, PostalCostCalculator.PostalType.Letter, 5)]
+        [InlineData(20.5, PostalCostCalculator.PostalType.Letter, 5)]
         [InlineData(2000, PostalCostCalculator.PostalType.Letter, 45)]
         [InlineData(100, PostalCostCalculator.PostalType.RegisteredLetter, 18)]
         [InlineData(500, PostalCostCalculator.PostalType.cerifiedLetter, 31)]

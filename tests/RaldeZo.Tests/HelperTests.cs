@@ -73,6 +73,8 @@ namespace RaldeZo.Tests
         public void CompareToSelectsOrIgnoresProperties()
         {
             Assert.Equal(new[] { "City" }, Ann.CompareTo(Other, p => p.City).Select(c => c.Name));
+            Assert.Equal(new[] { "Age" }, Ann.CompareTo(Other, p => p.Age).Select(c => c.Name));
+            Assert.Equal(new[] { "Name", "City" }, Ann.CompareToIgnore(Other, p => p.Age).Select(c => c.Name));
             Assert.Equal(new[] { "Name", "City" }, Ann.CompareTo(Other, p => new { p.Name, p.City }).Select(c => c.Name));
             Assert.Equal(new[] { "Name", "Age" }, Ann.CompareToIgnore(Other, p => new { p.City }).Select(c => c.Name));
             Assert.Throws<InvalidOperationException>(() => Ann.CompareTo(Other, p => new { Town = p.City }));
@@ -80,14 +82,23 @@ namespace RaldeZo.Tests
             Assert.Throws<ArgumentNullException>(() => Ann.CompareTo(null));
         }
 
+        public class Badge
+        {
+            public string Name { get; set; }
+            public string Code => "B-" + Name;
+        }
+
         [Fact]
         public void TrimAllStringTrimsStringProperties()
         {
             var person = new Person { Name = "  Ann ", Age = 30 };
+            var badge = new Badge { Name = " Bo " };
 
             person.TrimAllString();
+            badge.TrimAllString();
 
             Assert.Equal(("Ann", 30, null), (person.Name, person.Age, person.City));
+            Assert.Equal("Bo", badge.Name);
         }
 
         [Fact]

@@ -45,6 +45,17 @@ namespace RaldeZo.Tests
         }
 
         [Fact]
+        public void SendMailWithAttachmentsButNoNames()
+        {
+            string subject = "Scan " + Guid.NewGuid();
+            var attachments = new System.Collections.Generic.List<byte[]> { Encoding.ASCII.GetBytes("scanned page") };
+            var service = new PRINOVIOEmailService { ServiceUrl = stubs.MailServiceUrl };
+
+            Assert.True(service.SendMail("scanner@example.com", "ann@example.com", null, null, subject, "Scanned.", attachments));
+            Assert.Contains(Convert.ToBase64String(attachments[0]), stubs.MailWith(subject));
+        }
+
+        [Fact]
         public async Task ExampleAppMailsTheReportAndRedirects()
         {
             using var app = new WebApplicationFactory<example::Program>().WithWebHostBuilder(builder => builder.UseSetting("MailServiceUrl", stubs.MailServiceUrl));

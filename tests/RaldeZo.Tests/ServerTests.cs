@@ -20,12 +20,12 @@ namespace RaldeZo.Tests
         [Fact]
         public void GetReportBinaryReturnsTheFilledReport()
         {
-            var parameters = new[] { new ReportParameter("Customer", "ACME"), new ReportParameter("StartDate", new DateTime(2026, 1, 2)) };
+            var parameters = new[] { new ReportParameter("Customer", "A&B=C #1"), new ReportParameter("StartDate", new DateTime(2026, 1, 2)) };
 
             byte[] data = ReportingHelper.GetReportBinary(out string errorMsg, stubs.HostAndPort, "Sales", ReportFormat.CSV, parameters);
 
             Assert.Null(errorMsg);
-            Assert.Equal("Sales report\nCustomer: ACME\nFrom: 1/2/2026 0:00:00\nFormat: csv\n", Encoding.UTF8.GetString(data));
+            Assert.Equal("Sales report\nCustomer: A&B=C #1\nFrom: 1/2/2026 0:00:00\nFormat: csv\n", Encoding.UTF8.GetString(data));
         }
 
         [Fact]

@@ -52,6 +52,8 @@ namespace RaldeZo.Tests
         [InlineData("2000000.05", "Two Million Baht And Five Satang Only")]
         [InlineData("21.21", "Twenty One Baht And Twenty One Satang Only")]
         [InlineData("1000000000", "One Billion Baht Only")]
+        [InlineData("0.50", "Zero Baht And Fifty Satang Only")]
+        [InlineData("5.5", "Five Baht And Fifty Satang Only")]
         public void BahtTextInEnglishRules(string amount, string expected)
         {
             Assert.Equal(expected, Words(NumberingHelper.BahtTextInEnglish(amount, "Baht", "Satang", 1)));
@@ -68,9 +70,11 @@ namespace RaldeZo.Tests
             Assert.True("9999999999".IsInteger64());
             Assert.True("-1.5e3".IsDouble());
             Assert.False("1.2.3".IsDouble());
-            Assert.True("ab123".IsNumber(3, 5));
-            Assert.False("ab12".IsNumber(3, 5));
+            Assert.True("12345".IsNumber(3, 5));
+            Assert.False("ab123".IsNumber(3, 5));
+            Assert.False("123456".IsNumber(3, 5));
             Assert.Equal(42, "42".ToInt());
+            Assert.Equal(0, "9999999999".ToInt());
             Assert.Equal(0, "x".ToInt());
             Assert.Equal(9999999999L, "9999999999".ToInt64());
             Assert.Equal(0L, ((string)null).ToInt64());
