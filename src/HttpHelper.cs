@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
@@ -35,12 +36,12 @@ namespace RaldeZo
 
         public static UserAgent UserAgentInfo(this HttpRequest request)
         {
-            string UserAgentString = request.Headers["User-Agent"];
+            string userAgentString = request.Headers["User-Agent"];
 
-            if (UserAgentString == null)
+            if (userAgentString == null)
                 return null;
 
-            return UserAgentInfo(UserAgentString);
+            return UserAgentInfo(userAgentString);
         }
 
         public static UserAgent UserAgentInfo(string userAgentString)
@@ -92,8 +93,8 @@ namespace RaldeZo
                 postPlatformSplit = subs[subs.Length - 3].Split(' ');
                 userAgentInfo.PlatformName = "Windows";
                 userAgentInfo.PlatformVersion = subs[2].Split(' ')[2];
-                userAgentInfo.Browser = string.Join(" ", System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(postPlatformSplit, 2)));
-                userAgentInfo.BrowserVersion = System.Linq.Enumerable.Last(postPlatformSplit);
+                userAgentInfo.Browser = string.Join(" ", postPlatformSplit.Take(2));
+                userAgentInfo.BrowserVersion = postPlatformSplit.Last();
             }
 
             // Browsers doesnt have a common format, so some special demarcation is needed for those
@@ -160,7 +161,7 @@ namespace RaldeZo
             return ExecuteAsync<T>(req);
         }
 
-        public static T Execute<T>(System.Net.Http.HttpRequestMessage req)
+        public static T Execute<T>(HttpRequestMessage req)
         {
             try
             {

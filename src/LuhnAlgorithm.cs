@@ -14,7 +14,7 @@ namespace RaldeZo
             for (int i = digits.Length - 1; i >= 0; i--)
             {
 
-                int curDigit = digits[i] - 48;
+                int curDigit = digits[i] - '0';
                 if (alt)
                 {
                     curDigit *= 2;
