@@ -218,12 +218,12 @@ namespace RaldeZo
         {
 
             string[] numbersToText = new string[] { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine", "Ten", "Eleven", "Twelve", "Thirteen", "Fourteen", "Fifteen", "Sixteen", "Seventeen", "Eighteen", "Nineteen" };
-            string[] numbersToText10 = new string[] { "", "", "Twenty", "Thirty", "Forty", "Fifty", "Sixty", "Seventy", "Eighty", "Ninety" };
+            string[] tensToText = new string[] { "", "", "Twenty", "Thirty", "Forty", "Fifty", "Sixty", "Seventy", "Eighty", "Ninety" };
             string[] unitToText = new string[] { "", "Thousand", "Million", "Billion" };
 
 
             string retVal = "";
-            string atText = "";
+            string decimalText = "";
             string part2Str = "";
             string tStr = "";
             // Orgin decStyle, You Can extends.
@@ -238,8 +238,8 @@ namespace RaldeZo
             {
                 part1Str = sNum.Substring(0, decPartIndex);
                 part1Num = Convert.ToInt64(part1Str);
-                atText = sNum.Substring(decPartIndex + 1);
-                part2Num = Convert.ToInt32(atText.PadRight(2, '0').Substring(0, 2));
+                decimalText = sNum.Substring(decPartIndex + 1);
+                part2Num = Convert.ToInt32(decimalText.PadRight(2, '0').Substring(0, 2));
             }
             else
             {
@@ -248,7 +248,7 @@ namespace RaldeZo
             }
 
 
-            if (atText.Trim('0').Length > 0)
+            if (decimalText.Trim('0').Length > 0)
             {
                 tStr = isOldDecimalStyle ? "And" : "Point";
                 part2Str = isOldDecimalStyle ? ("Cents " + part2Str) : "";
@@ -270,59 +270,59 @@ namespace RaldeZo
                 string[] words = new string[4];
                 for (int i = 0; i < 4; i++)
                 {
-                    string atemp = "";
-                    long part_1 = parts[i] / 100;
-                    long part_2 = parts[i] % 100;
-                    if (part_1 != 0)
+                    string groupText = "";
+                    long hundreds = parts[i] / 100;
+                    long belowHundred = parts[i] % 100;
+                    if (hundreds != 0)
                     {
-                        atemp = atemp + numbersToText[part_1] + " Hundred";
-                        if (part_2 != 0)
-                            atemp += " And ";
+                        groupText = groupText + numbersToText[hundreds] + " Hundred";
+                        if (belowHundred != 0)
+                            groupText += " And ";
                     }
-                    long part_10 = part_2 / 10;
-                    long part_1_0 = part_2 % 10;
-                    if (part_10 >= 2)
+                    long tens = belowHundred / 10;
+                    long units = belowHundred % 10;
+                    if (tens >= 2)
                     {
-                        atemp += numbersToText10[part_10];
-                        if (part_1_0 != 0)
-                            atemp = atemp + " " + numbersToText[part_1_0];
+                        groupText += tensToText[tens];
+                        if (units != 0)
+                            groupText = groupText + " " + numbersToText[units];
                     }
-                    else if (part_2 != 0)
-                        atemp += numbersToText[part_2];
-                    words[i] = atemp;
+                    else if (belowHundred != 0)
+                        groupText += numbersToText[belowHundred];
+                    words[i] = groupText;
                 }
 
                  string integerS = words[0];
-                bool atempd = false;
+                bool joinWithAnd = false;
                 for (int i = 1; i < 4; i++)
                 {
                     if (parts[i] != 0)
                     {
-                        string atemp = words[i] + (" " + unitToText[i]);
+                        string groupText = words[i] + (" " + unitToText[i]);
                         if (integerS.Length != 0)
-                            atemp += atempd ? " And " : " ";
-                        atempd = false;
-                        integerS = atemp + integerS;
+                            groupText += joinWithAnd ? " And " : " ";
+                        joinWithAnd = false;
+                        integerS = groupText + integerS;
                     }
                 }
                 if (integerS.Length == 0)
                     integerS = numbersToText[0];
-                var partialS1 = part2Num / 10;
-                var partialS2 = part2Num % 10;
-                string partialS = "";
-                if (partialS1 >= 2 && partialS2 != 0)
+                var centTens = part2Num / 10;
+                var centUnits = part2Num % 10;
+                string centsText = "";
+                if (centTens >= 2 && centUnits != 0)
                 {
-                    partialS = partialS + " And " + numbersToText10[partialS1];
-                    partialS = partialS + " " + numbersToText[partialS2] + " " + stangStr;
+                    centsText = centsText + " And " + tensToText[centTens];
+                    centsText = centsText + " " + numbersToText[centUnits] + " " + stangStr;
                 }
-                else if (partialS1 >= 2 && partialS2 == 0)
+                else if (centTens >= 2 && centUnits == 0)
                 {
-                    partialS = partialS + " And " + numbersToText10[partialS1] + " " + stangStr;
+                    centsText = centsText + " And " + tensToText[centTens] + " " + stangStr;
                 }
                 else if (part2Num != 0)
-                    partialS = partialS + " And " + numbersToText[part2Num] + " " + stangStr;
+                    centsText = centsText + " And " + numbersToText[part2Num] + " " + stangStr;
 
-                return integerS + " " + bahtStr + partialS + " Only";
+                return integerS + " " + bahtStr + centsText + " Only";
             }
         }
 
