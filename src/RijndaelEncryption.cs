@@ -8,7 +8,7 @@ namespace RaldeZo
     /// <summary>
     ///     <para>The Rijndael Encryption Standard  (RES) also known by it's proper name the Advanced Encryption Standard (AES) is a U.S. Federal Government encryption method.
     ///     </para>
-    ///     <para>This numberSystem is attractive to both the government and private sector due to it's simplicity, speed and security (from what is known so far!).</para>
+    ///     <para>This algorithm is attractive to both the government and private sector due to it's simplicity, speed and security (from what is known so far!).</para>
     /// </summary>
     public static class RijndaelEncryption
     {

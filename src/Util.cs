@@ -44,15 +44,15 @@ namespace RaldeZo
             }
 
             //get interface network card.
-            NetworkInterface[] intellifaces = NetworkInterface.GetAllNetworkInterfaces();
-            if (intellifaces.Length == 0)
+            NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
+            if (networkInterfaces.Length == 0)
             {
                 errorMsg = "ขออภัย ไม่สามารถดึงเน็ตเวิร์กการ์ดที่ใช้เชื่อมต่อได้ กรุณาติดต่อผู้ดูแลระบบ";
                 return false;
             }
 
             //loop to get ip Address Information and return it.
-            foreach (NetworkInterface ni in intellifaces)
+            foreach (NetworkInterface ni in networkInterfaces)
             {
                 if (ni.NetworkInterfaceType != NetworkInterfaceType.Loopback) //except loop back
                 {
@@ -63,8 +63,8 @@ namespace RaldeZo
                         {
                             if (ip.IsDnsEligible && ip.Address.AddressFamily == AddressFamily.InterNetwork)
                             {
-                                byte[] add_int = ip.Address.GetAddressBytes();
-                                ipAddress = add_int[0] + "." + add_int[1] + "." + add_int[2] + "." + add_int[3];
+                                byte[] addressBytes = ip.Address.GetAddressBytes();
+                                ipAddress = addressBytes[0] + "." + addressBytes[1] + "." + addressBytes[2] + "." + addressBytes[3];
                                 return true;
                             }
                         }
