@@ -64,7 +64,7 @@ namespace RaldeZo
                     }
                     else
                     {
-                        string message = new System.IO.StreamReader(ex.Response.GetResponseStream()).ReadToEnd().ToString();
+                        string message = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
 
                         if (ex.Response != null)
                         {
@@ -100,19 +100,17 @@ namespace RaldeZo
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("http://{0}/ReportServer?/", reportServer);
 
-            //3. reportname &rs:format=pdf,csv,Excel,excel,tiff,png,image/tiff,image/png,XML
+            // reportname &rs:format=pdf,csv,Excel,excel,tiff,png,image/tiff,image/png,XML
             sb.Append(Uri.EscapeDataString(reportName));
 
-            //4.
             sb.Append("&rs:Command=Render&rc:Toolbar=false");
 
-            //5. Parameters
+            // Parameters
             foreach (ReportParameter p in parameters)
             {
                 sb.AppendFormat("&{0}={1}", p.Key, Uri.EscapeDataString(Convert.ToString(p.Value)));
             }
 
-            //6.
             sb.AppendFormat("&rs:Format={0}", GetFormat(format));
 
             return sb.ToString();
