@@ -31,7 +31,7 @@ namespace RaldeZo
             // Keeps the four characters after the first of each random value, so 123456789 gives
             // 2345; userID is padded to at least five digits, so 42 gives 00042.
             string genericID = string.Format("{0}{1}{2}", randomValue_1.ToString("0000").Substring(1, 4), userID.ToString("00000"), randomValue_2.ToString("0000").Substring(1, 4));
-            genericID += (GenerateIMCCheckSum(genericID)).ToString();
+            genericID += GenerateIMCCheckSum(genericID).ToString();
             return genericID;
         }
 

@@ -18,13 +18,13 @@ namespace RaldeZo
             byte[] result;
 
             //convert string to byte
-            data = System.Text.Encoding.Default.GetBytes(plainText);
+            data = Encoding.Default.GetBytes(plainText);
 
             //set result
             result = md5.ComputeHash(data);
 
             //convert result to string
-            return BitConverter.ToString(result).Replace("-", ""); ;
+            return BitConverter.ToString(result).Replace("-", "");
         }
 
     }

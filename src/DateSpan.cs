@@ -103,10 +103,9 @@ namespace RaldeZo
             sMonth = startDate.Month;
             sYear = startDate.Year;
             DateTime dateEnd;
-            dateEnd = default(DateTime);
             if (endDate == null)
             {
-                dateEnd = System.DateTime.Now;
+                dateEnd = DateTime.Now;
             }
             else dateEnd = endDate.Value;
             if (startDate >= dateEnd)

@@ -202,13 +202,11 @@ namespace RaldeZo
             int mod = dt.Minute % thresHold;
             if (mod > thresHold / 2) //underlap
             {
-                DateTime result = dt.AddMilliseconds(CalculateUnderlapTime(dt, thresHold, mod));
-                return result;
+                return dt.AddMilliseconds(CalculateUnderlapTime(dt, thresHold, mod));
             }
             else //overlap
             {
-                DateTime result = dt.AddMilliseconds(-CalculateOverlapTime(dt, mod));
-                return result;
+                return dt.AddMilliseconds(-CalculateOverlapTime(dt, mod));
             }
         }
 

@@ -21,10 +21,8 @@ namespace RaldeZo
 
         internal async System.Threading.Tasks.Task<string> CreateExceptionMessage(string applicationName, string version, Exception exception, Microsoft.AspNetCore.Http.HttpRequest httpRequest, Assembly assembly, string username)
         {
-            string bodyHtml = "";
-            string strHostName = "";
             string machine = Environment.MachineName;
-            strHostName = Dns.GetHostName();
+            string strHostName = Dns.GetHostName();
             IPHostEntry ipEntry = await Dns.GetHostEntryAsync(strHostName);
             IPAddress[] addr = ipEntry.AddressList;
             string ipAddress = "";
@@ -37,8 +35,8 @@ namespace RaldeZo
                 }
             }
 
-            bodyHtml = Properties.Resources.ResourceManager.GetString("PRINOVIOExceptionReporter");
-            bodyHtml = bodyHtml.Replace("{errorMessage}", WebUtility.HtmlEncode(exception.GetBaseException().GetType()?.ToString() + " : " + exception.Message));
+            string bodyHtml = Properties.Resources.ResourceManager.GetString("PRINOVIOExceptionReporter");
+            bodyHtml = bodyHtml.Replace("{errorMessage}", WebUtility.HtmlEncode(exception.GetBaseException().GetType().ToString() + " : " + exception.Message));
             bodyHtml = bodyHtml.Replace("{errorDetail}", WebUtility.HtmlEncode(exception.ToString()));
             bodyHtml = bodyHtml.Replace("{applicationData}", "Application : " + assembly.FullName);
             bodyHtml = bodyHtml.Replace("{dateCreated}", DateTime.Now.ToString("dd/MM/yyy HH:mm"));
