@@ -41,9 +41,6 @@ namespace RaldeZo
                 response = (HttpWebResponse)webRequest.GetResponse();
                 data = IOHelper.ReadToEnd(response.GetResponseStream());
 
-                // Close resource
-                response.Close();
-
                 errorMsg = null;
 
             }

@@ -72,7 +72,6 @@ namespace RaldeZo
                 // Clean up the streams.
                 reader.Close();
                 dataStream.Close();
-                response.Close();
 
                 return true;
             }
